@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Splosion : MonoBehaviour
+{
+    void Update()
+    {
+        if (!particleSystem.isPlaying) { GameObject.Destroy(gameObject); }
+    }
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public enum StartingLocation
+{
+    Point1,
+    Center,
+    Point2
+}
+
+public class switches: MonoBehaviour
+{
+
+    public GameObject rightSwitch;
+    public GameObject leftSwitch;
+	// Use this for initialization
+	void Start ()
+	{
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    void OnTriggerStay(Collider other)
+    {
+        if (other.gameObject.tag == "Player" && Input.GetKey(KeyCode.Mouse1))
+        {
+            bool b = true;
+            rightSwitch.SetActive(b);
+            if (b == true)
+            {
+                rightSwitch.SetActive(false);
+                leftSwitch.SetActive(true);
+            }
+            bool a = true;
+            leftSwitch.SetActive(a);
+            if (a == true)
+            {
+                leftSwitch.SetActive(false);
+                rightSwitch.SetActive(true);
+            }
+        }
+    }
+}

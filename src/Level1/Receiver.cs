@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Receiver : MonoBehaviour {
+    
+    public virtual void proc() { }
+}
