@@ -25,6 +25,7 @@ public class GameController : MonoBehaviour {
 	public void OnLevelChange(){
 		timeSpent += Time.time - timeMarker;
 		checkpoint = false;
+		shouldUpdateTimeOnLevelLoad = true;
 	}
 	
 	public void Died(){

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum StartingLocation
-{
-    Point1,
-    Center,
-    Point2
-}
-
 public class switches: MonoBehaviour
 {
 

@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts from an empty world with the game's levels registered.
+public abstract class World
+{
+	protected World()
+	{
+		Engine.Reset();
+		Levels.Register();
+		Random.seed = 7;
+	}
+
+	protected static void Seconds(float s) { Engine.Step(Mathf.CeilToInt(s / (0.02f * Time.timeScale) - 0.001f)); }
+
+	protected static void Click(float x, float guiY)
+	{
+		Input.mousePosition = new Vector3(x, Screen.height - guiY, 0);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Engine.Step();
+		Input.SetKey(KeyCode.Mouse0, false);
+	}
+
+	// Level 1 as the game reaches it: from the menu.
+	protected static Player StartLevelOne()
+	{
+		Engine.Boot(0);
+		Application.LoadLevel(1);
+		Engine.Step();
+		return GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
+	}
+
+	protected static float Clock()
+	{
+		var label = Engine.Drawn.Find(l => l.Contains("Time: "));
+		return float.Parse(label.Substring(label.IndexOf("Time: ") + 6), System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	protected static void Enter(Component target, Component other) { target.gameObject.SendMessage("OnTriggerEnter", other.collider); }
+}
