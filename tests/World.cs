@@ -28,8 +28,8 @@ public abstract class World
 	{
 		Engine.Boot(0);
 		Application.LoadLevel(1);
-		Engine.Step();
-		return GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
+		Engine.Step(2);
+		return FindPlayer();
 	}
 
 	protected static float Clock()
@@ -38,5 +38,24 @@ public abstract class World
 		return float.Parse(label.Substring(label.IndexOf("Time: ") + 6), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
+	protected static Player FindPlayer() { return GameObject.FindGameObjectWithTag("Player").GetComponent<Player>(); }
+
 	protected static void Enter(Component target, Component other) { target.gameObject.SendMessage("OnTriggerEnter", other.collider); }
+
+	protected static void Touch(Component target, Collider other, Vector3 normal)
+	{
+		target.gameObject.SendMessage("OnCollisionEnter", new Collision(other, new ContactPoint(other.transform.position, normal)));
+	}
+
+	protected static Koomba Koomba(Vector3 position)
+	{
+		var go = Levels.Object("Koomba", position, "Enemy", "Enemy");
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Animator>();
+		go.AddComponent<LobProjectile>();
+		var koomba = go.AddComponent<Koomba>();
+		koomba.GroundCheck = Levels.Child("GroundCheck", go, Vector3.down * 0.5f).AddComponent<TriggerHelper>();
+		return Levels.Activate(koomba);
+	}
 }
