@@ -16,7 +16,7 @@ public class SwordOfDoom : Equippable
 
         var layer = col.gameObject.layer;
 
-        if (layer == LayerMask.NameToLayer("Enemies"))
+        if (layer == LayerMask.NameToLayer("Enemy"))
         {
             var enemy = col.gameObject.GetComponent<EnemyCmmn>();
             if (enemy)
