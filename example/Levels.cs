@@ -142,9 +142,9 @@ public static class Levels
 		return go;
 	}
 
-	// The physics engine's part: the player touches the ground, and its feet feel it.
-	public static void StandOn(Player player, Collider ground)
+	// The physics engine's part: a body touches the ground, and its feet feel it.
+	public static void StandOn(Component body, Collider ground)
 	{
-		player.gameObject.SendMessage("OnCollisionStay", new Collision(ground, new ContactPoint(player.transform.position + Vector3.down * 0.5f, Vector3.up)));
+		body.gameObject.SendMessage("OnCollisionStay", new Collision(ground, new ContactPoint(body.transform.position + Vector3.down * 0.5f, Vector3.up)));
 	}
 }
