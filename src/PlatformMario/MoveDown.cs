@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MoveDown : MonoBehaviour {
+public class MoveDown : Receiver {
 
 	public bool flag;
 	public float distance;
@@ -15,5 +15,9 @@ public class MoveDown : MonoBehaviour {
 	
 	public void Move(){
 		flag = true;
+	}
+
+	public override void proc(){
+		Move();
 	}
 }

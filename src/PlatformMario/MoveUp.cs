@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MoveUp : MonoBehaviour {
+public class MoveUp : Receiver {
 
 	public bool flag;
 	public float distance;
@@ -15,5 +15,9 @@ public class MoveUp : MonoBehaviour {
 	
 	public void Move(){
 		flag = true;
+	}
+
+	public override void proc(){
+		Move();
 	}
 }

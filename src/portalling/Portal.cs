@@ -16,7 +16,7 @@ public class Portal : MonoBehaviour
 		portalTwo = GameObject.FindGameObjectWithTag ("PortalTwo").transform;
 		player = GameObject.FindGameObjectWithTag ("Player");
 		grapple = GameObject.FindGameObjectWithTag ("Grapple");
-		while (canTeleport = false) {
+		if (canTeleport == false) {
 				StartCoroutine(timer (3.0f));
 		}
 	}
