@@ -83,8 +83,7 @@ public class EnemyTests : World
 		lobber.angle = 45;
 		lobber.cooldown = 1;
 		Levels.Activate(lobber);
-		var player = Levels.Object("Player", new Vector3(6, 0, 0), "Player", "Player").AddComponent<SphereCollider>();
-		Levels.Activate(player);
+		var player = Body("Player", new Vector3(6, 0, 0), "Player", "Player");
 		Engine.Step();
 		player.transform.position = new Vector3(-11, 0, 0);
 		Engine.Step();
@@ -123,8 +122,7 @@ public class EnemyTests : World
 		Seconds(3);
 		Assert.InRange(Vector3.Distance(fly.transform.position, new Vector3(0, 5, 0)), 0, 4);
 		Assert.Equal(6, ((SphereCollider)Physics.OverlapSphere(fly.transform.position, 0)[1]).radius);
-		var player = Levels.Object("Player", fly.transform.position + new Vector3(4, -5, 0), "Player", "Player").AddComponent<SphereCollider>();
-		Levels.Activate(player);
+		var player = Body("Player", fly.transform.position + new Vector3(4, -5, 0), "Player", "Player");
 		fly.rigidbody.velocity = Vector3.zero;
 		Enter(fly.transform, player);
 		Seconds(0.5f);

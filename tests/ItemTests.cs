@@ -3,15 +3,6 @@ using Xunit;
 
 public class ItemTests : World
 {
-	static Collider Enemy(string name, bool trigger)
-	{
-		var go = Levels.Object(name, Vector3.zero, "Enemy", "Enemy");
-		go.AddComponent<BoxCollider>().isTrigger = trigger;
-		go.AddComponent<EnemyCmmn>();
-		go.SetActive(true);
-		return go.collider;
-	}
-
 	[Fact]
 	public void TheSwordSwingsWithALiveBladeThatKillsEnemiesButNotTriggers()
 	{
@@ -19,8 +10,11 @@ public class ItemTests : World
 		Seconds(0.3f);
 		var sword = player.RightHand.GetChild(0).GetComponent<SwordOfDoom>();
 		var koomba = Koomba(new Vector3(-5, 0, 0));
-		var bat = Enemy("Bat", false);
-		var cloud = Enemy("Cloud", true);
+		var bat = Body("Bat", Vector3.zero, "Enemy", "Enemy");
+		bat.gameObject.AddComponent<EnemyCmmn>();
+		var cloud = Body("Cloud", Vector3.zero, "Enemy", "Enemy");
+		cloud.gameObject.AddComponent<EnemyCmmn>();
+		cloud.isTrigger = true;
 		Input.SetButton("Fire1", true);
 		Engine.Step();
 		Assert.True(player.Anim.GetBool("Swing0"));
@@ -100,8 +94,7 @@ public class ItemTests : World
 		var candy = Levels.Trigger<Candy>("Candy", Vector3.zero);
 		candy.recoveryAmount = 30;
 		meter.Insanity = 50;
-		var player = Levels.Object("Player", Vector3.zero, "Player", "Player").AddComponent<SphereCollider>();
-		Enter(candy, player);
+		Enter(candy, Body("Player", Vector3.zero, "Player", "Player"));
 		Engine.Step();
 		Assert.Equal(20, meter.Insanity);
 		Assert.False(candy);

@@ -3,15 +3,6 @@ using Xunit;
 
 public class LevelTests : World
 {
-	static Collider Body(string name, Vector3 position, string tag, string layer)
-	{
-		var go = Levels.Object(name, position, tag, layer);
-		go.AddComponent<Rigidbody>().useGravity = false;
-		go.AddComponent<BoxCollider>();
-		go.SetActive(true);
-		return go.collider;
-	}
-
 	[Fact]
 	public void TutorialPicturesShowUntilEscapeAndASecondSpikesTriggerRemovesTheFirst()
 	{

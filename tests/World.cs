@@ -38,6 +38,15 @@ public abstract class World
 		return float.Parse(label.Substring(label.IndexOf("Time: ") + 6), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
+	protected static Collider Body(string name, Vector3 position, string tag, string layer)
+	{
+		var go = Levels.Object(name, position, tag, layer);
+		go.AddComponent<Rigidbody>().useGravity = false;
+		go.AddComponent<BoxCollider>();
+		go.SetActive(true);
+		return go.collider;
+	}
+
 	protected static Player FindPlayer() { return GameObject.FindGameObjectWithTag("Player").GetComponent<Player>(); }
 
 	protected static void Enter(Component target, Component other) { target.gameObject.SendMessage("OnTriggerEnter", other.collider); }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return this == o as Object; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name; }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Engine.destroys.Add(new KeyValuePair<Object, double>(obj, Time.now + t)); }
