@@ -15,8 +15,8 @@ public static class Levels
 			var player = Player(Vector3.zero);
 			InsanityMeter();
 			Ground();
-			Trigger<spikes>("Spikes", new Vector3(4, -0.3f, 0));
-			Trigger<door>("Door", new Vector3(10, 0, 0));
+			Trigger<spikes>("Spikes", new Vector3(12, -0.3f, 0));
+			Trigger<door>("Door", new Vector3(20, 0, 0));
 			var follow = Camera(player.transform).gameObject.AddComponent<CameraFollow>();
 			follow.target = player;
 		});
