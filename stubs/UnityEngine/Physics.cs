@@ -6,7 +6,7 @@ using System.IO;
 namespace UnityEngine
 {
 	[System.Flags]
-	public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32 }
+	public enum RigidbodyConstraints { FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32 }
 
 	public class Rigidbody : Component
 	{
@@ -236,7 +236,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ConfigurableJointMotion { Locked, Limited, Free }
+	public enum ConfigurableJointMotion { Locked, Limited }
 
 	public struct SoftJointLimit
 	{
