@@ -92,7 +92,7 @@ public class EnemyTests : World
 		Engine.Step();
 		var thrown = GameObject.FindGameObjectWithTag("Enemy");
 		var v = thrown.rigidbody.velocity;
-		Assert.Equal(Mathf.Sqrt(5.5f * 9.81f / Mathf.Sin(Mathf.PI / 4)), v.magnitude, 2);
+		Assert.Equal(5.5f, v.sqrMagnitude * Mathf.Sin(Mathf.PI / 2) / 9.81f, 2);
 		Assert.Equal(-v.x, v.y, 3);
 		Assert.True(v.x < 0);
 		Assert.True(Physics.GetIgnoreCollision(thrown.collider, lobber.collider));

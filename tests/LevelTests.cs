@@ -142,24 +142,36 @@ public class LevelTests : World
 		Assert.True(player.Hands[1].Free);
 		Enter(one, player);
 		Enter(two, player);
-		Assert.Equal(one.transform.position, player.transform.position);
+		Assert.Equal(two.transform.position, player.transform.position);
+		Seconds(5);
 		Enter(two, player);
+		Assert.Equal(one.transform.position, player.transform.position);
+		Enter(one, player);
 		Assert.Equal(one.transform.position, player.transform.position);
 	}
 
 	[Fact]
-	public void TheRightMouseButtonInASwitchShowsTheRightSwitchAndHidesTheLeft()
+	public void EachRightMouseButtonPressInASwitchTogglesWhichSwitchIsShown()
 	{
 		var sw = Levels.Trigger<switches>("Switch", Vector3.zero);
 		sw.rightSwitch = Levels.Backdrop("Right", Vector3.zero).gameObject;
 		sw.leftSwitch = Levels.Backdrop("Left", Vector3.zero).gameObject;
+		sw.rightSwitch.SetActive(false);
 		var player = Body("Player", Vector3.zero, "Player", "Player");
 		sw.gameObject.SendMessage("OnTriggerStay", player);
 		Assert.True(sw.leftSwitch.activeSelf);
 		Input.SetKey(KeyCode.Mouse1, true);
 		sw.gameObject.SendMessage("OnTriggerStay", player);
+		Engine.Step();
+		sw.gameObject.SendMessage("OnTriggerStay", player);
 		Assert.True(sw.rightSwitch.activeSelf);
 		Assert.False(sw.leftSwitch.activeSelf);
+		Input.SetKey(KeyCode.Mouse1, false);
+		Engine.Step();
+		Input.SetKey(KeyCode.Mouse1, true);
+		sw.gameObject.SendMessage("OnTriggerStay", player);
+		Assert.False(sw.rightSwitch.activeSelf);
+		Assert.True(sw.leftSwitch.activeSelf);
 	}
 
 	[Fact]

@@ -42,6 +42,18 @@ public class PlayerTests : World
 		Input.mousePosition = new Vector3(0, 300, 0);
 		Engine.Step(2);
 		Assert.Equal(180, player.Display.localEulerAngles.y, 1);
+		player.Body.velocity = Vector3.right * 3;
+		Input.SetAxis("Horizontal", -1);
+		Engine.Step();
+		float braking = 3 - player.Body.velocity.x;
+		player.Body.velocity = Vector3.right * -3;
+		Input.SetAxis("Horizontal", 1);
+		Engine.Step();
+		Assert.Equal(braking, player.Body.velocity.x + 3, 3);
+		ground.material.dynamicFriction = 0;
+		Levels.StandOn(player, ground);
+		Engine.Step();
+		Assert.False(float.IsNaN(player.Body.velocity.x));
 	}
 
 	[Fact]
@@ -179,6 +191,10 @@ public class PlayerTests : World
 		Assert.InRange(left.transform.position.x, 0, 1.5f);
 		Assert.InRange(right.transform.position.x, -1.5f, 0);
 		Assert.InRange(smooth.transform.position.x, -2, 0);
+		var fast = Patrol(Vector3.up * 15, Vector3.right * 2, StartingLocation.Left, false);
+		fast.speed = 45;
+		Seconds(1);
+		Assert.InRange(fast.transform.position.x, -4, 4);
 	}
 
 	[Fact]

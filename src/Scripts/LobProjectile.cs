@@ -29,7 +29,7 @@ public class LobProjectile : MonoBehaviour
 				Vector2 pos = (Vector2)transform.position;
 				float dif = (player - pos).magnitude;
 
-				float power = Mathf.Sqrt(dif * Physics.gravity.magnitude/Mathf.Sin(angle * Mathf.Deg2Rad));
+				float power = Mathf.Sqrt(dif * Physics.gravity.magnitude/Mathf.Sin(2 * angle * Mathf.Deg2Rad));
 				int dir = transform.localEulerAngles.y > 0 ? -1 : 1;
 
 				var rot = Quaternion.Euler(0, 0, angle * -dir);

@@ -40,6 +40,7 @@ public class Portal : MonoBehaviour
 		collider.transform.position = portalTwo.position;
 		collider.rigidbody.AddForce(normal);
 		canTeleport = false;
+		portalTwo.GetComponent<Portal>().canTeleport = false;
 		yield return new WaitForSeconds(5);
 		canTeleport = true;
 	}
@@ -54,6 +55,7 @@ public class Portal : MonoBehaviour
 		collider.transform.position = portalOne.position; 
 		collider.rigidbody.AddForce(normal);
 		canTeleport = false;
+		portalOne.GetComponent<Portal>().canTeleport = false;
 		yield return new WaitForSeconds(5);
 		canTeleport = true;
 	} 

@@ -52,7 +52,7 @@ public class Patrol : MonoBehaviour
         started = true;
     }
 
-    void Update()
+    void FixedUpdate()
     {
         if (canMove)
         {
@@ -69,7 +69,7 @@ public class Patrol : MonoBehaviour
                 Vector3 dest = (direction > 0) ? p2 : p1;
                 Vector3 ddest = dest - transform.position;
 
-                if (ddest.sqrMagnitude <= (Epsilon * Epsilon))
+                if (Vector3.Dot(ddest, delta) * direction <= Epsilon)
                     direction = -direction;
             }
         }

@@ -296,7 +296,7 @@ public class Player : MonoBehaviour
 
         // move
         var h = Input.GetAxis("Horizontal");
-        if (Mathf.Sign(h) * Body.velocity.x < MaxSpeed) { Body.AddForce(Vector3.right * h * MoveForce * 1f / (1 + Mathf.Exp(Body.velocity.x / MaxSpeed))); }
+        if (Mathf.Sign(h) * Body.velocity.x < MaxSpeed) { Body.AddForce(Vector3.right * h * MoveForce * 1f / (1 + Mathf.Exp(Mathf.Sign(h) * Body.velocity.x / MaxSpeed))); }
 
         // update
         Body.useGravity = true;
@@ -404,7 +404,7 @@ public class Player : MonoBehaviour
             {
                 Norm = N_Norm.normalized;
                 Friction = Mathf.Sqrt(N_Friction / N_Count);
-                Vel = N_Vel / N_Friction;
+                Vel = N_Friction > 0 ? N_Vel / N_Friction : Vector3.zero;
 
                 if (Reference > 0) { impact = false; }
                 Reference = 3;

@@ -19,17 +19,17 @@ public class switches: MonoBehaviour
 
     void OnTriggerStay(Collider other)
     {
-        if (other.gameObject.tag == "Player" && Input.GetKey(KeyCode.Mouse1))
+        if (other.gameObject.tag == "Player" && Input.GetKeyDown(KeyCode.Mouse1))
         {
-            bool b = true;
+            bool b = rightSwitch.activeSelf;
             rightSwitch.SetActive(b);
             if (b == true)
             {
                 rightSwitch.SetActive(false);
                 leftSwitch.SetActive(true);
             }
-            bool a = true;
-            leftSwitch.SetActive(a);
+            bool a = !b;
+            leftSwitch.SetActive(b);
             if (a == true)
             {
                 leftSwitch.SetActive(false);
