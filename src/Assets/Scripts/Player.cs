@@ -215,8 +215,8 @@ public class Player : MonoBehaviour
         }
         else if (col.gameObject.tag == "Enemy")
         {
-            var Koombalogh = col.gameObject.GetComponent<Koomba>();
-            if (Koombalogh != null && Koombalogh.IsDead || col.collider.gameObject.name == "Fly") { return; }
+            var koomba = col.gameObject.GetComponent<Koomba>();
+            if (koomba != null && koomba.IsDead || col.collider.gameObject.name == "Fly") { return; }
 
             die(col.transform.position);
         }
