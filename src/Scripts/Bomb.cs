@@ -9,7 +9,6 @@ public class Bomb : MonoBehaviour {
 	private bool IsExisting = true;
 	
 	void Start () {
-		var GO = gameObject;
 		DelayedDelegates.Add(timer, () => {
 			if (!IsExisting)
 			{

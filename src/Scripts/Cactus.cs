@@ -27,8 +27,6 @@ public class CactusOfDoom : MonoBehaviour
 
 		Instantiate(Splosion, transform.position, transform.rotation);
 
-		var Pos = Trnsfrm.position;
-
 		if (Target != null)
 		{
 			var Splode = GetComponent<SphereCollider>();

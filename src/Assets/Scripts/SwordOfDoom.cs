@@ -37,14 +37,12 @@ public class SwordOfDoom : Equippable
             plr.Hands[handI].Free = false;
             plr.Anim.SetTrigger("Swing" + handI);
 
-            var _this = this;
-
             DelayedDelegates.Add(0.1f, () => 
             {
-                _this.Trigger.enabled = true;
+                Trigger.enabled = true;
                 DelayedDelegates.Add(0.25f, () => 
                 {
-                    _this.Trigger.enabled = false;
+                    Trigger.enabled = false;
                     DelayedDelegates.Add(0.1f, () =>
                     {
                         plr.Hands[handI].Free = true;
