@@ -55,7 +55,7 @@ public class Fly : EnemyCmmn {
             }
         } else { //wandering
             float tetherStr = Mathf.Max(0, 1 - (transform.position - centerTether).magnitude/maxTetherDistance);
-            Vector2 tether = -(Vector2)((transform.position - centerTether).normalized * speed * (1-tetherStr));
+            Vector2 tether = -((transform.position - centerTether).normalized * speed * (1-tetherStr));
             Vector2 random = tether + Random.insideUnitCircle * speed * 3 * tetherStr;
             
             rigidbody.AddForce(random);

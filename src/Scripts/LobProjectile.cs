@@ -25,8 +25,8 @@ public class LobProjectile : MonoBehaviour
 
 
 
-				Vector2 player = (Vector2)hit.point;
-				Vector2 pos = (Vector2)transform.position;
+				Vector2 player = hit.point;
+				Vector2 pos = transform.position;
 				float dif = (player - pos).magnitude;
 
 				float power = Mathf.Sqrt(dif * Physics.gravity.magnitude/Mathf.Sin(2 * angle * Mathf.Deg2Rad));

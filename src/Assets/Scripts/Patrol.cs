@@ -48,7 +48,7 @@ public class Patrol : MonoBehaviour
                 break;
         }
 
-        Speed = (float)speed * Mathf.PI / ((Vector3)p1 - p2).magnitude;
+        Speed = speed * Mathf.PI / (p1 - p2).magnitude;
         started = true;
     }
 
